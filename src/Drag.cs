@@ -159,7 +159,7 @@ public class Drag : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDragHand
                         blueManaImage.fillAmount -= manaCost / 10f;
                         transform.parent.GetComponent<CycleController>().CycleNextCard(type);
                     }
-                    else if(type >= 4)
+                    else if(type == 4 || type == 5)
                     {
                         if(type == 4)
                         {
@@ -234,7 +234,7 @@ public class Drag : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDragHand
                         redManaImage.fillAmount -= manaCost / 10f;
                         transform.parent.GetComponent<CycleController>().CycleNextCard(type);
                     }
-                    else if (type >= 4)
+                    else if (type == 4 || type == 5)
                     {
                         if (type == 4)
                         {

@@ -32,6 +32,7 @@ public class IARedTeam : MonoBehaviour
         if (isIAEnabled && ((redManaImage.fillAmount * 10) > 9))
         {
             int i = 0;
+            giantPos = -1;
             // Child order under this transform follows deck order, and only the first four
             // positions are checked.
             foreach (Card card in currentDeck.collection)
@@ -45,7 +46,6 @@ public class IARedTeam : MonoBehaviour
                 }
                 else
                 {
-                    giantPos = -1;
                     break;
                 }
 

@@ -96,9 +96,9 @@ public class MenuController : MonoBehaviour {
 
     public void ChangeName(InputField input)
     {
-        // The label takes the name held before SetPlayerName stores input.text.
-        this.playerName.text = this.playerProgress.name;
+        // The label takes the name once SetPlayerName has stored input.text.
         this.dataController.SetPlayerName(input.text);
+        this.playerName.text = this.playerProgress.name;
     }
 
     public void ToggleIsActive(GameObject obj)
