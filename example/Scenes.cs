@@ -191,6 +191,7 @@ public static class Scenes
                 tower.GetComponent<CapsuleCollider>().radius = 4;
                 Building building = tower.GetComponent<Building>();
                 building.team = team;
+                building.range = 20;
                 building.a = a;
                 building.myBuilding = tower;
                 building.projectile = cannon;

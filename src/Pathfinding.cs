@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A* search over the Grid beside it, shared by every troop. The goal node may be unwalkable,
-/// because a tower stands on it.
+/// A* search over the Grid beside it, shared by every troop, through walkable nodes. The goal node
+/// may be unwalkable, because a tower stands on it.
 /// </summary>
 public class Pathfinding : MonoBehaviour
 {
@@ -21,6 +21,21 @@ public class Pathfinding : MonoBehaviour
     {
         Node startNode = grid.NodeFromWorldPoint(startPos);
         Node targetNode = grid.NodeFromWorldPoint(targetPos);
+
+        // A tower covers several nodes, so the unwalkable nodes joined to the target's may be crossed
+        // to reach it.
+        HashSet<Node> goalArea = new HashSet<Node> { targetNode };
+        Queue<Node> toVisit = new Queue<Node>(goalArea);
+        while (!targetNode.walkable && toVisit.Count > 0)
+        {
+            foreach (Node node in grid.GetNeighbours(toVisit.Dequeue()))
+            {
+                if (!node.walkable && goalArea.Add(node))
+                {
+                    toVisit.Enqueue(node);
+                }
+            }
+        }
 
         PriorityQueue<Node, int> openSet = new PriorityQueue<Node, int>();
         HashSet<Node> closedSet = new HashSet<Node>();
@@ -45,7 +60,7 @@ public class Pathfinding : MonoBehaviour
 
             foreach (Node neighbour in grid.GetNeighbours(currentNode))
             {
-                if ((!neighbour.walkable && neighbour != targetNode) || closedSet.Contains(neighbour))
+                if ((!neighbour.walkable && !goalArea.Contains(neighbour)) || closedSet.Contains(neighbour))
                 {
                     continue;
                 }
