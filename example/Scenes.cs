@@ -53,11 +53,6 @@ public static class Scenes
         return go;
     }
 
-    static MenuController MenuController(Transform canvas)
-    {
-        return canvas.gameObject.AddComponent<MenuController>();
-    }
-
     /// <summary>Children 1 mana, 2 level and 3 picture, after a fixed child 0.</summary>
     static void CardFace(Transform parent)
     {
@@ -70,15 +65,15 @@ public static class Scenes
     static void Menu()
     {
         Transform canvas = UI("Canvas", null).transform;
-        MenuController menu = MenuController(canvas);
+        MenuController menu = canvas.gameObject.AddComponent<MenuController>();
         menu.playerName = Label("PlayerName", canvas);
         menu.playerGold = Label("PlayerGold", canvas);
         menu.playerLevel = Label("PlayerLevel", canvas);
-        GameObject nameInput = Button("NameInput", canvas, menu, nameof(global::MenuController.OpenKeyboard));
+        GameObject nameInput = Button("NameInput", canvas, menu, nameof(MenuController.OpenKeyboard));
         InputField field = nameInput.AddComponent<InputField>();
-        field.onEndEdit.AddPersistentListener(menu, nameof(global::MenuController.ChangeName), field);
-        menu.musicToggle = SettingToggle("MusicToggle", canvas, menu, nameof(global::MenuController.EnableDisableAudio));
-        menu.sfxToggle = SettingToggle("SfxToggle", canvas, menu, nameof(global::MenuController.EnableDisableSFX));
+        field.onEndEdit.AddPersistentListener(menu, nameof(MenuController.ChangeName), field);
+        menu.musicToggle = SettingToggle("MusicToggle", canvas, menu, nameof(MenuController.EnableDisableAudio));
+        menu.sfxToggle = SettingToggle("SfxToggle", canvas, menu, nameof(MenuController.EnableDisableSFX));
         menu.ToastText = Inactive(UI("ToastText", canvas));
         Label("Message", menu.ToastText.transform);
         menu.audio = UI("MenuMusic", canvas, typeof(AudioSource)).GetComponent<AudioSource>();
@@ -107,12 +102,12 @@ public static class Scenes
                 gridObject.GetComponent<CollectionController>().cardPrefab = card;
         }
 
-        Button("Battle", scrollSnap.battlePage.transform, menu, nameof(global::MenuController.LoadBattleField));
+        Button("Battle", scrollSnap.battlePage.transform, menu, nameof(MenuController.LoadBattleField));
 
         // The chest popup: 1 image, 2 Open button, 3 the reward cards.
         GameObject popup = Inactive(UI("ChestPopup", scrollSnap.storePage.transform));
         ChestsController chests = UI("Chests", scrollSnap.storePage.transform, typeof(ChestsController)).GetComponent<ChestsController>();
-        Button("Close", popup.transform, menu, nameof(global::MenuController.ToggleIsActive), popup);
+        Button("Close", popup.transform, menu, nameof(MenuController.ToggleIsActive), popup);
         UI("ChestImage", popup.transform, typeof(Image));
         Label("Text", Button("OpenButton", popup.transform, chests, nameof(ChestsController.OpenChest)).transform, "Open");
         chests.cardsParent = UI("Cards", popup.transform);
@@ -125,11 +120,11 @@ public static class Scenes
         CardFace(rewardFace);
         Label("Reward", rewardFace);
 
-        Button("Credits", scrollSnap.optionsPage.transform, menu, nameof(global::MenuController.LoadCredits));
+        Button("Credits", scrollSnap.optionsPage.transform, menu, nameof(MenuController.LoadCredits));
         GameObject panel = Inactive(UI("Panel", canvas, typeof(Test)));
         panel.transform.localPosition = new Vector3(400, 300, 0);
         ((RectTransform)panel.transform).sizeDelta = new Vector2(200, 200);
-        Button("PanelButton", scrollSnap.optionsPage.transform, menu, nameof(global::MenuController.ToggleIsActive), panel);
+        Button("PanelButton", scrollSnap.optionsPage.transform, menu, nameof(MenuController.ToggleIsActive), panel);
 
         GameObject tabs = UI("Tabs", canvas);
         ((RectTransform)tabs.transform).sizeDelta = new Vector2(400, 60);
@@ -166,6 +161,7 @@ public static class Scenes
     {
         GameObject shot = Engine.Prefab(World(name, null, 0, 0, typeof(CapsuleCollider), typeof(AudioSource), typeof(T)));
         shot.GetComponent<CapsuleCollider>().radius = radius;
+        // Every shot and spell script keeps its sound in a public field named audio.
         typeof(T).GetField("audio").SetValue(shot.GetComponent<T>(), shot.GetComponent<AudioSource>());
         return shot;
     }
@@ -206,7 +202,7 @@ public static class Scenes
         World("LightningRadius", null, 0, 0, typeof(MeshRenderer)).GetComponent<MeshRenderer>().enabled = false;
 
         Transform canvas = UI("Canvas", null).transform;
-        MenuController menu = MenuController(canvas);
+        MenuController menu = canvas.gameObject.AddComponent<MenuController>();
         Label("TimeLeftText", canvas);
 
         GameObject handCard = Engine.Prefab(UI("HandCard", null, typeof(Drag)));
@@ -243,9 +239,9 @@ public static class Scenes
         doubleClick.IARedTeam = ai;
 
         GameObject cancelPanel = Inactive(UI("CancelPanel", canvas));
-        Button("Cancel", canvas, menu, nameof(global::MenuController.ToggleCancelGame), cancelPanel);
-        Button("Leave", cancelPanel.transform, menu, nameof(global::MenuController.LoadMainMenu));
-        Button("Resume", cancelPanel.transform, menu, nameof(global::MenuController.ToggleCancelGame), cancelPanel);
+        Button("Cancel", canvas, menu, nameof(MenuController.ToggleCancelGame), cancelPanel);
+        Button("Leave", cancelPanel.transform, menu, nameof(MenuController.LoadMainMenu));
+        Button("Resume", cancelPanel.transform, menu, nameof(MenuController.ToggleCancelGame), cancelPanel);
 
         AudioController music = UI("BattleMusic", canvas, typeof(AudioSource), typeof(AudioController)).GetComponent<AudioController>();
         music.audio = music.GetComponent<AudioSource>();
@@ -285,6 +281,6 @@ public static class Scenes
     {
         Transform canvas = UI("Canvas", null).transform;
         Label("CreditsText", canvas, "Credits");
-        Button("Back", canvas, MenuController(canvas), nameof(global::MenuController.LoadMainMenu));
+        Button("Back", canvas, canvas.gameObject.AddComponent<MenuController>(), nameof(MenuController.LoadMainMenu));
     }
 }
