@@ -37,18 +37,27 @@ public class Pathfinding : MonoBehaviour
             }
         }
 
-        PriorityQueue<Node, int> openSet = new PriorityQueue<Node, int>();
+        List<Node> openSet = new List<Node>();
         HashSet<Node> closedSet = new HashSet<Node>();
         // Costs left on the nodes by an earlier search count only once a node is opened here.
         HashSet<Node> openedNodes = new HashSet<Node> { startNode };
         startNode.gCost = 0;
         startNode.hCost = GetDistance(startNode, targetNode);
         startNode.parent = null;
-        openSet.Enqueue(startNode, startNode.fCost);
+        openSet.Add(startNode);
 
         while (openSet.Count > 0)
         {
-            Node currentNode = openSet.Dequeue();
+            // The open node of lowest fCost, then of lowest hCost, is searched next.
+            Node currentNode = openSet[0];
+            foreach (Node node in openSet)
+            {
+                if (node.fCost < currentNode.fCost || (node.fCost == currentNode.fCost && node.hCost < currentNode.hCost))
+                {
+                    currentNode = node;
+                }
+            }
+            openSet.Remove(currentNode);
             if (!closedSet.Add(currentNode))
             {
                 continue;
@@ -71,7 +80,7 @@ public class Pathfinding : MonoBehaviour
                     neighbour.gCost = newCost;
                     neighbour.hCost = GetDistance(neighbour, targetNode);
                     neighbour.parent = currentNode;
-                    openSet.Enqueue(neighbour, neighbour.fCost);
+                    openSet.Add(neighbour);
                 }
             }
         }

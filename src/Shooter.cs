@@ -22,7 +22,7 @@ public class Shooter : Troop
     protected override void Attack(Transform enemy)
     {
         Vector3 direction = new Vector3(enemy.position.x - transform.position.x, 0, enemy.position.z - transform.position.z).normalized;
-        float gap = GetComponent<Collider>().radius + projectile.GetComponent<Collider>().radius + 0.1f;
+        float gap = GetComponent<CapsuleCollider>().radius + projectile.GetComponent<CapsuleCollider>().radius + 0.1f;
         GameObject shot = Instantiate(projectile, transform.position + direction * gap, Quaternion.identity);
         shot.GetComponent<CannonShooter>().team = team;
         shot.GetComponent<CannonShooter>().target = enemy;

@@ -74,7 +74,7 @@ public abstract class Troop : MonoBehaviour
         }
 
         // Range is measured on the ground from this troop to the edge of the target's collider.
-        if (FlatDistance(target.position) - target.GetComponent<Collider>().radius <= range)
+        if (FlatDistance(target.position) - target.GetComponent<CapsuleCollider>().radius <= range)
         {
             if (myTimer >= hitSpeed)
             {

@@ -39,10 +39,12 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public float radius = 0.5f;
     }
 
-    public class CapsuleCollider : Collider { }
+    public class CapsuleCollider : Collider
+    {
+        public float radius = 0.5f;
+    }
 
     public class Collision
     {
@@ -73,13 +75,13 @@ namespace UnityEngine
 
         static float Flat(Vector3 a, Vector3 b) => Vector3.Distance(new Vector3(a.x, 0, a.z), new Vector3(b.x, 0, b.z));
 
-        static List<Collider> Colliders() =>
-            Engine.components.OfType<Collider>().Where(c => c.enabled && c.gameObject.activeInHierarchy).ToList();
+        static List<CapsuleCollider> Colliders() =>
+            Engine.components.OfType<CapsuleCollider>().Where(c => c.enabled && c.gameObject.activeInHierarchy).ToList();
 
         /// <summary>Each pair of colliders that starts to overlap gets OnCollisionEnter on both objects.</summary>
         internal static void Step()
         {
-            List<Collider> all = Colliders();
+            List<CapsuleCollider> all = Colliders();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
