@@ -101,6 +101,8 @@ public static class Host
     static string Show()
     {
         StringBuilder text = new StringBuilder("scene " + Engine.SceneName + "\n");
+        if (TouchScreenKeyboard.visible)
+            text.Append("  keyboard open\n");
         foreach (GameObject root in Engine.Roots)
             Describe(root, 1, text);
         return text.ToString().TrimEnd();
@@ -115,14 +117,21 @@ public static class Host
             text.Append(" \"").Append(label.text).Append('"');
         if (go.GetComponent<Image>() is Image image)
             text.Append(image.sprite ? " [" + image.sprite.name + "]" : "").Append(image.fillAmount < 1 ? " fill " + image.fillAmount.ToString("0.00") : "").Append(image.enabled ? "" : " (hidden)");
-        if (go.GetComponent<Button>() is Button button && !button.enabled)
+        if ((go.GetComponent<Button>() is Button button && !button.enabled) || (go.GetComponent<LayoutElement>() is LayoutElement page && !page.enabled))
             text.Append(" (disabled)");
         if (go.GetComponent<Toggle>() is Toggle toggle)
             text.Append(toggle.isOn ? " on" : " off");
         if (go.GetComponent<AudioSource>() is AudioSource audio)
             text.Append(audio.isPlaying ? " (playing)" : " (silent)");
-        if (!(go.transform is RectTransform))
+        if (!(go.transform is RectTransform rect))
             text.Append(" at ").Append(go.transform.position.x.ToString("0.#")).Append(',').Append(go.transform.position.z.ToString("0.#"));
+        else
+        {
+            if (rect.position.x != 0 || rect.position.y != 0)
+                text.Append(" at ").Append(rect.position.x.ToString("0.#")).Append(',').Append(rect.position.y.ToString("0.#"));
+            if (rect.sizeDelta.x != 0 || rect.sizeDelta.y != 0)
+                text.Append(" size ").Append(rect.sizeDelta.x.ToString("0.#")).Append('x').Append(rect.sizeDelta.y.ToString("0.#"));
+        }
         text.Append('\n');
         foreach (Transform child in go.transform)
             Describe(child.gameObject, depth + 1, text);

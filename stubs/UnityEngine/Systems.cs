@@ -235,7 +235,7 @@ namespace UnityEngine
     /// <summary>A device stand-in: opening it only records that it is open.</summary>
     public class TouchScreenKeyboard
     {
-        public static bool visible { get; private set; }
+        public static bool visible { get; internal set; }
 
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert)
         {

@@ -257,7 +257,7 @@ public class GameTests : IDisposable
         Run("click Credits");
         Assert.Equal("Credits", Engine.SceneName);
         Run("click Back");
-        Assert.Equal("Menu", Engine.SceneName);
+        Assert.Equal(("Menu", 6), (Engine.SceneName, Children("CollectionGrid")));
     }
 
     [Fact]
@@ -451,7 +451,7 @@ public class GameTests : IDisposable
         Assert.Equal(("Result", 0, 0), (Engine.SceneName, PlayerPrefs.GetInt("playerScore"), PlayerPrefs.GetInt("cpuScore")));
         Battle();
         Get<ControlCenter>("A").redScore = 3;
-        Run("wait 0.02");
+        Run("wait 0.04");
         Assert.Equal(("Result", 0, 3), (Engine.SceneName, PlayerPrefs.GetInt("playerScore"), PlayerPrefs.GetInt("cpuScore")));
     }
 
