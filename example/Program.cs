@@ -123,15 +123,13 @@ public static class Host
             text.Append(toggle.isOn ? " on" : " off");
         if (go.GetComponent<AudioSource>() is AudioSource audio)
             text.Append(audio.isPlaying ? " (playing)" : " (silent)");
-        if (!(go.transform is RectTransform rect))
-            text.Append(" at ").Append(go.transform.position.x.ToString("0.#")).Append(',').Append(go.transform.position.z.ToString("0.#"));
-        else
-        {
-            if (rect.position.x != 0 || rect.position.y != 0)
-                text.Append(" at ").Append(rect.position.x.ToString("0.#")).Append(',').Append(rect.position.y.ToString("0.#"));
-            if (rect.sizeDelta.x != 0 || rect.sizeDelta.y != 0)
-                text.Append(" size ").Append(rect.sizeDelta.x.ToString("0.#")).Append('x').Append(rect.sizeDelta.y.ToString("0.#"));
-        }
+        // A world object shows its x,z; a UI object its x,y off the origin and its size where it has one.
+        Vector3 position = go.transform.position;
+        RectTransform rect = go.transform as RectTransform;
+        if (rect == null || position.x != 0 || position.y != 0)
+            text.Append(" at ").Append(position.x.ToString("0.#")).Append(',').Append((rect == null ? position.z : position.y).ToString("0.#"));
+        if (rect != null && (rect.sizeDelta.x != 0 || rect.sizeDelta.y != 0))
+            text.Append(" size ").Append(rect.sizeDelta.x.ToString("0.#")).Append('x').Append(rect.sizeDelta.y.ToString("0.#"));
         text.Append('\n');
         foreach (Transform child in go.transform)
             Describe(child.gameObject, depth + 1, text);
