@@ -326,6 +326,10 @@ public class GameTests : IDisposable
         Assert.Empty(Object.FindObjectsOfType<Wolf>());
         Assert.Equal("1", Text("BlueManaText"));
         Assert.Equal(new[] { 5, 4, 1, 6 }, Hand("BlueDeck"));
+        Run("key R", "wait 5", "drag RedDeck/1 0 0");
+        Assert.Empty(Object.FindObjectsOfType<Wolf>());
+        Assert.Equal("6", Text("RedManaText"));
+        Assert.Equal(new[] { 2, 6, 4, 3 }, Hand("RedDeck"));
     }
 
     [Fact]
