@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -53,11 +54,11 @@ public class DataController : MonoBehaviour
     private string currentChestsFileName = "currentChests.dat";
 
     // Start is called before the first frame update
-    void Start()
+    IEnumerator Start()
     {
         // Survives scene loads so later scenes can find it with FindObjectOfType.
         DontDestroyOnLoad(gameObject);
-        LoadGameData();
+        yield return StartCoroutine(LoadGameData());
         LoadDeck();
         // Chests must load before progress, because a new player's starter chests are added to
         // playerChests.
@@ -75,18 +76,18 @@ public class DataController : MonoBehaviour
     }
 
 
-    private void LoadGameData()
+    private IEnumerator LoadGameData()
     {
         string filePath = Path.Combine(Application.streamingAssetsPath, colectionDataFileName);
 
         string dataAsJson;
 
         // On WebGL the StreamingAssets path is a URL that File cannot read, so the file is
-        // downloaded and this loop blocks until it arrives.
+        // downloaded and the coroutine waits frames until it arrives.
         if (Application.platform == RuntimePlatform.WebGLPlayer)
         {
             WWW reader = new WWW(filePath);
-            while (!reader.isDone) { }
+            yield return reader;
 
             dataAsJson = reader.text;
         }
