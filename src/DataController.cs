@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.IO;
 
-[System.SerializableAttribute]
+[System.Serializable]
 public class Card
 {
     public string name;
@@ -18,13 +18,13 @@ public class Card
     public int damage;
 }
 
-[System.SerializableAttribute]
+[System.Serializable]
 public class CollectionData
 {
     public List<Card> collection;
 }
 
-[System.SerializableAttribute]
+[System.Serializable]
 public class Chest
 {
     public string id;
@@ -32,7 +32,7 @@ public class Chest
     public string name;
 }
 
-[System.SerializableAttribute]
+[System.Serializable]
 public class ChestData
 {
     public List<Chest> chests;

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Saved field by field in PlayerPrefs. The two sound flags are stored as text, not bools.
 /// </summary>
-[System.SerializableAttribute]
+[System.Serializable]
 public class PlayerProgress
 {
     public string name;
