@@ -121,7 +121,7 @@ public class Building : MonoBehaviour
     /// <summary>
     /// This sorts from nearest to farthest, so the first entry is the closest enemy.
     /// </summary>
-    void sortTargetBySistance()
+    void sortTargetByDistance()
     {
         enemy.Sort(delegate (Transform t1, Transform t2)
         {
@@ -137,7 +137,7 @@ public class Building : MonoBehaviour
     {
         if (enemy.Count > 0)
         {
-            sortTargetBySistance();
+            sortTargetByDistance();
             target = enemy[0];
         }
     }

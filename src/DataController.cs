@@ -49,7 +49,7 @@ public class DataController : MonoBehaviour
     public ChestData playerChests;
     public PlayerProgress playerProgress;
 
-    private string colectionDataFileName = "data.json";
+    private string collectionDataFileName = "data.json";
     private string deckDataFileName = "playerDeck.dat";
     private string currentChestsFileName = "currentChests.dat";
 
@@ -78,7 +78,7 @@ public class DataController : MonoBehaviour
 
     private IEnumerator LoadGameData()
     {
-        string filePath = Path.Combine(Application.streamingAssetsPath, colectionDataFileName);
+        string filePath = Path.Combine(Application.streamingAssetsPath, collectionDataFileName);
 
         string dataAsJson;
 

@@ -11,7 +11,7 @@ public class TabSelector : MonoBehaviour {
     // de los tabs del menú
     public float flexibleWidth;
     public int numberOfTabs;
-    private float totalFelxibleWith;
+    private float totalFlexibleWidth;
     private float relation;
     public GameObject horitzontalContent;
     public GameObject selectorContent;
@@ -24,8 +24,8 @@ public class TabSelector : MonoBehaviour {
     {
         // With flexibleWidth 2 and 4 tabs the total is 5, so the selected tab gets 2/5 of the
         // width and each other tab 1/5.
-        totalFelxibleWith = flexibleWidth+numberOfTabs-1;
-        relation = flexibleWidth/totalFelxibleWith;
+        totalFlexibleWidth = flexibleWidth+numberOfTabs-1;
+        relation = flexibleWidth/totalFlexibleWidth;
         horitzontalContentRT = (RectTransform) horitzontalContent.transform;
         selectorContentRT = (RectTransform) selectorContent.transform;
         selectorRT = (RectTransform) transform.gameObject.transform;
@@ -35,7 +35,7 @@ public class TabSelector : MonoBehaviour {
     // será mayor que el resto y la posición de este eje
     void Update () {
         // Division by zero occurs if flexibleWidth + numberOfTabs - 1 is 0.
-        float relationTransfom = 1/totalFelxibleWith;
+        float relationTransfom = 1/totalFlexibleWidth;
         float tabsOffset=selectorContentRT.rect.width/numberOfTabs;
         float tabsBestOffset=selectorContentRT.rect.width*(relationTransfom);
         float totalSize = (horitzontalContentRT.rect.width + (0.2f) * selectorContentRT.rect.width)/selectorContentRT.rect.width;
