@@ -110,7 +110,7 @@ public class Building : MonoBehaviour
         }
         foreach (GameObject target in go)
         {
-            AddEnemy(target.transform.parent.transform);
+            AddEnemy(target.transform.parent);
         }
     }
     void AddEnemy(Transform myEnemy)

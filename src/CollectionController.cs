@@ -38,7 +38,7 @@ public class CollectionController : MonoBehaviour {
             cardObject.transform.parent = this.transform;
             cardObject.transform.GetChild(1).GetComponentInChildren<Text>().text = card.manaCost.ToString();
             cardObject.transform.GetChild(2).GetComponentInChildren<Text>().text = ("Level " + card.level.ToString());
-            cardObject.transform.GetChild(3).GetComponentInChildren<Image>().sprite = Resources.Load<Sprite>(card.name);;
+            cardObject.transform.GetChild(3).GetComponentInChildren<Image>().sprite = Resources.Load<Sprite>(card.name);
             // The delegate captures this iteration's cardObject, so each button toggles its own
             // child 4.
             cardObject.GetComponent<Button>().onClick.AddListener(delegate { ToggleSelectedCard(cardObject.transform.GetChild(4)); });

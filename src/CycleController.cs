@@ -44,7 +44,6 @@ public class CycleController : MonoBehaviour
         dataController = FindObjectOfType<DataController>();
         playerDeck = dataController.GetCurrentPlayerDeck();
 
-        currentDeck = new CollectionData();
         // A round trip through JSON gives a deep copy, so shuffling and cycling do not change the
         // saved deck.
         currentDeck = JsonUtility.FromJson<CollectionData>(JsonUtility.ToJson(playerDeck)); //Duplicando o array

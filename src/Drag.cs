@@ -164,7 +164,7 @@ public class Drag : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDragHand
                         if(type == 4)
                         {
                             p1 = Instantiate(pre4, new Vector3(myx, 5f, myz), Quaternion.identity);
-                            p1.gameObject.GetComponent<Fireball>().team = team;
+                            p1.GetComponent<Fireball>().team = team;
                             // The collider switches off after a short delay, so the spell hits
                             // only what it touches at first.
                             StartCoroutine(WaitBeforeContinue());
@@ -173,7 +173,7 @@ public class Drag : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDragHand
                         else if(type == 5)
                         {
                             p1 = Instantiate(LightningPrefab, new Vector3(myx, 30f, myz), Quaternion.identity);
-                            p1.gameObject.GetComponent<Lightning>().team = team;
+                            p1.GetComponent<Lightning>().team = team;
                             StartCoroutine(WaitBeforeContinue());
                             Destroy(p1, 1.5f);
                         }
@@ -239,14 +239,14 @@ public class Drag : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDragHand
                         if (type == 4)
                         {
                             p1 = Instantiate(pre4, new Vector3(myx, 5f, myz), Quaternion.identity);
-                            p1.gameObject.GetComponent<Fireball>().team = team;
+                            p1.GetComponent<Fireball>().team = team;
                             StartCoroutine(WaitBeforeContinue());
                             Destroy(p1, 2);
                         }
                         else if (type == 5)
                         {
                             p1 = Instantiate(LightningPrefab, new Vector3(myx, 30f, myz), Quaternion.identity);
-                            p1.gameObject.GetComponent<Lightning>().team = team;
+                            p1.GetComponent<Lightning>().team = team;
                             StartCoroutine(WaitBeforeContinue());
                             Destroy(p1, 1.5f);
                         }

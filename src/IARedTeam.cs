@@ -56,14 +56,14 @@ public class IARedTeam : MonoBehaviour
             {
                 // Calling OnDrag then OnEndDrag with no pointer data plays the card as if it had
                 // been dropped.
-                transform.GetChild(giantPos).transform.GetComponent<Drag>().OnDrag(null);
-                transform.GetChild(giantPos).transform.GetComponent<Drag>().OnEndDrag(null);
+                transform.GetChild(giantPos).GetComponent<Drag>().OnDrag(null);
+                transform.GetChild(giantPos).GetComponent<Drag>().OnEndDrag(null);
             }
             else
             {
                 int pos = getNotSpellCard();
-                transform.GetChild(pos).transform.GetComponent<Drag>().OnDrag(null);
-                transform.GetChild(pos).transform.GetComponent<Drag>().OnEndDrag(null);
+                transform.GetChild(pos).GetComponent<Drag>().OnDrag(null);
+                transform.GetChild(pos).GetComponent<Drag>().OnEndDrag(null);
             }
 
         }

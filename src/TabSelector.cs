@@ -28,7 +28,7 @@ public class TabSelector : MonoBehaviour {
         relation = flexibleWidth/totalFlexibleWidth;
         horitzontalContentRT = (RectTransform) horitzontalContent.transform;
         selectorContentRT = (RectTransform) selectorContent.transform;
-        selectorRT = (RectTransform) transform.gameObject.transform;
+        selectorRT = (RectTransform) transform;
     }
 
 	// Realizamos los cálculos relativos para dar el tamaño al eje que
